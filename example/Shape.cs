@@ -34,14 +34,6 @@ namespace Torrimex.Toolkit.PersistentCollections.Example
         }
 
         /// <summary>
-        /// The name of the shape
-        /// </summary>
-        public string Name
-        {
-            get { return _Name; }
-        }
-
-        /// <summary>
         /// The points of the shape, in order
         /// </summary>
         public List<Point> Points
