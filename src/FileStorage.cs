@@ -71,7 +71,7 @@ namespace Torrimex.Toolkit.PersistentCollections
                     // the temporary file. If Write throws, the main file is left untouched.
                     File.Copy(_Path, _BakPath, true);
                 }
-                Write(fw, en);
+                Write(fw, en, _Filter);
                 fw.Close();
                 opened = false;
                 // File.Move fails when the destination exists, so the old main file is removed
@@ -85,9 +85,10 @@ namespace Torrimex.Toolkit.PersistentCollections
             catch
             {
                 // The writer is closed only if it was opened and not already closed. This releases
-                // the temporary file so a later Save can recreate it.
+                // the temporary file so a later Save can recreate it, and the caller gets the error.
                 if (opened)
                     fw.Close();
+                throw;
             }
 
         }
@@ -98,13 +99,14 @@ namespace Torrimex.Toolkit.PersistentCollections
         /// </summary>
         /// <param name="sw">a StreamWriter</param>
         /// <param name="en">an Enumerable interface</param>
-        private void Write(StreamWriter sw, IEnumerable en)
+        /// <param name="filter">the filter for these items, or null for none</param>
+        private void Write(StreamWriter sw, IEnumerable en, SaveableItem filter)
         {
             IEnumerable subitems;
             foreach (IPersistentItem ipi in en)
             {
                 // some items don't save
-                if (_Filter == null || _Filter(ipi))
+                if (filter == null || filter(ipi))
                 {
                     // properties of the parent container get the same file line
                     sw.WriteLine(ipi.ToPersistentString());
@@ -116,9 +118,9 @@ namespace Torrimex.Toolkit.PersistentCollections
                     subitems = ipi.GetSubitems();
                     if (subitems != null)
                     {
-                        // Sub items are written right after their parent and pass through the same
-                        // filter. Load expects exactly SubitemCount lines to follow the parent.
-                        Write(sw, subitems);
+                        // Sub items are written right after their parent and are not filtered.
+                        // Load expects exactly SubitemCount lines to follow the parent.
+                        Write(sw, subitems, null);
                     }
                 }
             }

@@ -59,6 +59,17 @@ namespace Torrimex.Toolkit.PersistentCollections.Tests
         }
 
         [Fact]
+        public void SaveWritesEveryPointOfAShapeTheFilterKeeps()
+        {
+            new FileStorage(_Path, delegate (IPersistentItem item) { }, new ShapeBuilder(),
+                delegate (IPersistentItem item) { return item.ToString() != "4,0"; })
+                .Save(new Shape[] { MakeShape("triangle", "0,0", "4,0", "0,3"), MakeShape("line", "0,0", "5,5") });
+
+            Open();
+            Assert.Equal(new string[] { "triangle: 0,0 4,0 0,3", "line: 0,0 5,5" }, _Loaded.ConvertAll(s => s.ToString()));
+        }
+
+        [Fact]
         public void LoadSkipsBlankLinesAndDropsShapeCutShort()
         {
             Shape line = MakeShape("line", "0,0", "5,5");
@@ -83,13 +94,13 @@ namespace Torrimex.Toolkit.PersistentCollections.Tests
         }
 
         [Fact]
-        public void FailedSaveThrowsNothingAndLeavesMainFile()
+        public void FailedSaveThrowsAndLeavesMainFile()
         {
             FileStorage storage = Open();
             storage.Save(new Shape[] { MakeShape("line", "0,0", "5,5") });
             string saved = File.ReadAllText(_Path);
 
-            storage.Save(new ArrayList { MakeShape("square", "0,0", "1,1"), "not an item" });
+            Assert.Throws<InvalidCastException>(() => storage.Save(new ArrayList { MakeShape("square", "0,0", "1,1"), "not an item" }));
             Assert.Equal(saved, File.ReadAllText(_Path));
         }
 
