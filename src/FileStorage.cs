@@ -13,7 +13,7 @@ namespace Torrimex.Toolkit.PersistentCollections
         // file paths
         private string _Path;
         private string _BakPath;
-        private string _CurPath;
+        private string _TmpPath;
 
         // provide our own line builder mechanism
         private IPersistentItemBuilder _ItemBuilder;
@@ -40,10 +40,10 @@ namespace Torrimex.Toolkit.PersistentCollections
             _Filter = filter;
             _Path = path;
             _Encache = encache;
-            // For example, "items.txt" gives "items.bak", and _CurPath gives "items.tmp" in the
+            // For example, "items.txt" gives "items.bak", and _TmpPath gives "items.tmp" in the
             // same folder.
             _BakPath = Path.ChangeExtension(_Path, "bak");
-            _CurPath = Path.ChangeExtension(_Path, "tmp");
+            _TmpPath = Path.ChangeExtension(_Path, "tmp");
             _ItemBuilder = itemBuilder;
 
             // can load now for startup
@@ -63,7 +63,7 @@ namespace Torrimex.Toolkit.PersistentCollections
             StreamWriter fw = null;
             try
             {
-                fw = File.CreateText(_CurPath);
+                fw = File.CreateText(_TmpPath);
                 opened = true;
                 if (File.Exists(_Path))
                 {
@@ -78,7 +78,7 @@ namespace Torrimex.Toolkit.PersistentCollections
                 // first. Between the delete and the move, only the backup and the temporary file
                 // hold the data.
                 File.Delete(_Path);
-                File.Move(_CurPath, _Path);
+                File.Move(_TmpPath, _Path);
                 // The backup is refreshed so it matches the newly saved main file.
                 File.Copy(_Path, _BakPath, true);
             }
